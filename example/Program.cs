@@ -17,12 +17,16 @@ public class Program
         while (Application.loadedLevelName == "Game" && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            string error = words.Length == 0 ? null : Run(scene, words);
+            if (words.Length == 0)
+            {
+                continue;
+            }
+            string error = Run(scene, words);
             if (error != null)
             {
                 Console.WriteLine(error);
             }
-            else if (words.Length > 0 && Application.loadedLevelName == "Game")
+            else if (Application.loadedLevelName == "Game")
             {
                 Print(scene);
             }
@@ -35,7 +39,6 @@ public class Program
 
     static string Run(GameScene scene, string[] words)
     {
-        List<GameObject> cubes = GameScene.Cubes();
         int cube;
         float seconds;
         if (words.Length == 1)
@@ -51,6 +54,7 @@ public class Program
         }
         else if (words.Length == 2 && (words[0] == "tap" || words[0] == "collide") && int.TryParse(words[1], out cube))
         {
+            List<GameObject> cubes = GameScene.Cubes();
             if (cube < 0 || cube >= cubes.Count)
             {
                 return "There is no cube " + cube + " on the board.";
