@@ -9,6 +9,7 @@ public class GameHandler : MonoBehaviour
     private static int _numberOfMaterials = 11;
     private static float PlayersTime;
     private static float PauseTime;
+    private static float LastTickTime;
     public static float ActualTime;
 
     public static float failTime = 0;
@@ -304,16 +305,19 @@ public class GameHandler : MonoBehaviour
                     script.MakeBoom();
                 }
             }
-            if (ActualTime > 0.9f && ActualTime < 1.1f && isMusicOff == 0)
+            if (ActualTime > 0.9f && ActualTime < 1.1f && isMusicOff == 0 && !isGameStopped && Time.time - LastTickTime > 0.5f)
             {
+                LastTickTime = Time.time;
                 AudioTick.Play();
             }
-            if (ActualTime > 1.9f && ActualTime < 2.1f && isMusicOff == 0)
+            if (ActualTime > 1.9f && ActualTime < 2.1f && isMusicOff == 0 && !isGameStopped && Time.time - LastTickTime > 0.5f)
             {
+                LastTickTime = Time.time;
                 AudioTick.Play();
             }
-            if (ActualTime > 2.9f && ActualTime < 3.1f && isMusicOff == 0)
+            if (ActualTime > 2.9f && ActualTime < 3.1f && isMusicOff == 0 && !isGameStopped && Time.time - LastTickTime > 0.5f)
             {
+                LastTickTime = Time.time;
                 AudioTick.Play();
             }
         }

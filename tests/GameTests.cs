@@ -199,6 +199,18 @@ public class GameTests
         Assert.InRange(GameHandler.ActualTime, before + GameplayProperties.TimeToAdd - 0.02f, before + GameplayProperties.TimeToAdd);
         Assert.True(scene.TimeAdded.GetComponent<Animation>().isPlaying);
 
+        Engine.Step(GameHandler.ActualTime - 3.15f);
+        string ticks = Output(() =>
+        {
+            for (int frame = 0; frame < 10; frame++)
+            {
+                Engine.Step(0.01f);
+            }
+            scene.Game.SendMessage("PauseButtonClicked");
+            Engine.Step(1f);
+        });
+        Assert.Equal(1, ticks.Split("AudioSource Tick").Length - 1);
+        scene.Game.SendMessage("RestartOrResumeButton");
         Engine.Step(GameHandler.ActualTime + 0.1f);
         Assert.Equal(0, GameHandler.ActualTime);
         Assert.True(GameHandler.AreCubesCrashed && GameHandler.isGameStopped);
