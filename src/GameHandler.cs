@@ -125,15 +125,14 @@ public class GameHandler : MonoBehaviour
         timeAdd();
         GameObject levelObject = new GameObject();
         levelObject.name = "level_" + GameHandler.Level;
-        GameObject LevelGameObject = levelObject;
-        LevelGameObject.transform.position = new Vector3(0, 0, 0);
+        levelObject.transform.position = new Vector3(0, 0, 0);
         Vector3[] possitions = getTableOfPossitions(size);
         int selectedGoodCube = rnd.Next(0, CubesCountAtLevel);
         int selectedPowerupCube = getRandomPowerupCubeNumber(selectedGoodCube);
         for (int i = 0; i < CubesCountAtLevel; i++)
         {
             GameObject cube = (GameObject)Instantiate(Resources.Load("Cube" + size + "x" + size));
-            cube.transform.parent = LevelGameObject.transform;
+            cube.transform.parent = levelObject.transform;
             if (selectedGoodCube == i)
             {
                 DrawGoodCube(cube);
@@ -156,7 +155,7 @@ public class GameHandler : MonoBehaviour
                 cube.transform.position = new Vector3(getX,cube.transform.position.y,getZ);
             }
         }
-        ActualLevel = LevelGameObject;
+        ActualLevel = levelObject;
     }
 
     public static void LoadHighScores()
